@@ -1,0 +1,65 @@
+namespace Zefania_XML_to_CSV_Converter.Properties
+{
+	
+	[global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+	[global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "2.0.0.0")]
+	internal class Resources {
+		
+		private static global::System.Resources.ResourceManager resourceMan;
+		
+		private static global::System.Globalization.CultureInfo resourceCulture;
+		
+		[global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+		internal Resources() {
+		}
+		
+		[global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+		internal static global::System.Resources.ResourceManager ResourceManager {
+			get {
+				if (object.ReferenceEquals(resourceMan, null)) {
+					global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Zefania_XML_to_CSV_Converter.Properties.Resources", typeof(Resources).Assembly);
+					resourceMan = temp;
+				}
+				return resourceMan;
+			}
+		}
+		
+		[global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+		internal static global::System.Globalization.CultureInfo Culture {
+			get {
+				return resourceCulture;
+			}
+			set {
+				resourceCulture = value;
+			}
+		}
+		
+		internal static global::System.Drawing.Bitmap Close {
+			get {
+				object obj = ResourceManager.GetObject("Close", resourceCulture);
+				return ((global::System.Drawing.Bitmap)(obj));
+			}
+		}
+		
+		internal static global::System.Drawing.Bitmap Convert {
+			get {
+				object obj = ResourceManager.GetObject("Convert", resourceCulture);
+				return ((global::System.Drawing.Bitmap)(obj));
+			}
+		}
+		
+		internal static global::System.Drawing.Icon Convert1 {
+			get {
+				object obj = ResourceManager.GetObject("Convert1", resourceCulture);
+				return ((global::System.Drawing.Icon)(obj));
+			}
+		}
+		
+		internal static string String {
+			get {
+				return ResourceManager.GetString("String", resourceCulture);
+			}
+		}
+	}
+}
