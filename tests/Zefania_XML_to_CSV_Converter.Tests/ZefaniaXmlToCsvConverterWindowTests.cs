@@ -148,10 +148,10 @@ namespace Zefania_XML_to_CSV_Converter.Tests
 		}
 
 		[Fact]
-		public void ConvertWritesBooksAndVersesSortedWithTheSeparator()
+		public void ConvertWritesBooksAndVersesSortedWithTheSeparatorAndQuotesFieldsThatHoldIt()
 		{
 			File.WriteAllText(Temp("bible.xml"), "<XMLBIBLE>"
-				+ "<BIBLEBOOK bnumber=\"2\" bname=\"Exodus\" bsname=\"Ex\"><CHAPTER cnumber=\"1\"><VERS vnumber=\"2\">Zwei  Worte</VERS><VERS vnumber=\"1\">Eins</VERS></CHAPTER></BIBLEBOOK>"
+				+ "<BIBLEBOOK bnumber=\"2\" bname=\"2. Mose; Exodus\" bsname=\"Ex\"><CHAPTER cnumber=\"1\"><VERS vnumber=\"2\">Zwei  Worte</VERS><VERS vnumber=\"1\">Er sprach; \"Eins\"\nund mehr</VERS></CHAPTER></BIBLEBOOK>"
 				+ "<biblebook bnumber=\"1\" bname=\"Genesis\" bsname=\"Gen\"><chapter cnumber=\"10\"><vers vnumber=\"1\">Zehn</vers></chapter><chapter cnumber=\"2\"><vers vnumber=\"1\">Zwei</vers></chapter></biblebook>"
 				+ "</XMLBIBLE>");
 			SetSettings(Temp("bible.xml"), "", "", ";");
@@ -159,8 +159,8 @@ namespace Zefania_XML_to_CSV_Converter.Tests
 
 			Assert.NotNull(Click("btnConvert", delegate(Form message) { message.Close(); }));
 
-			Assert.Equal(new string[] { "1;Genesis;Gen", "2;Exodus;Ex" }, File.ReadAllLines(Temp("bible_header.csv")));
-			Assert.Equal(new string[] { "1;2;1;Zwei", "1;10;1;Zehn", "2;1;1;Eins", "2;1;2;Zwei Worte" }, File.ReadAllLines(Temp("bible_data.csv")));
+			Assert.Equal(new string[] { "1;Genesis;Gen", "2;\"2. Mose; Exodus\";Ex" }, File.ReadAllLines(Temp("bible_header.csv")));
+			Assert.Equal(String.Join(Environment.NewLine, "1;2;1;Zwei", "1;10;1;Zehn", "2;1;1;\"Er sprach; \"\"Eins\"\"\nund mehr\"", "2;1;2;Zwei Worte", ""), File.ReadAllText(Temp("bible_data.csv")));
 		}
 
 		[Fact]

@@ -251,6 +251,14 @@ namespace Zefania_XML_to_CSV_Converter
 			if (txtCsvData.Text.Trim() == "") txtCsvData.Text = zefaniaXmlFile + "_data.csv";
 		}
 
+		private static string CsvField(string value, string separator)
+		{
+			if (value != null && (value.Contains(separator) || value.Contains("\"") || value.Contains("\r") || value.Contains("\n"))) {
+				return "\"" + value.Replace("\"", "\"\"") + "\"";
+			}
+			return value;
+		}
+
 		private void SetEnabled(bool enabled)
 		{
 			foreach (Control ctl in Controls) {
@@ -368,7 +376,7 @@ namespace Zefania_XML_to_CSV_Converter
 										bsname = battribute.InnerText;
 									}
 								}
-								header.Add(string.Format("{0:000}", Convert.ToInt32(bnumber)), string.Format("{1}{0}{2}{0}{3}", separator, bnumber, bname, bsname));
+								header.Add(string.Format("{0:000}", Convert.ToInt32(bnumber)), string.Format("{1}{0}{2}{0}{3}", separator, bnumber, CsvField(bname, separator), CsvField(bsname, separator)));
 								foreach (XmlNode chapter in biblebook.ChildNodes) {
 									if (String.Compare(chapter.Name, "chapter", true) == 0) {
 										foreach (XmlAttribute cattribute in chapter.Attributes) {
@@ -383,7 +391,7 @@ namespace Zefania_XML_to_CSV_Converter
 														vnumber = vattribute.InnerText;
 													}
 												}
-												vtext = vers.InnerText.Replace("  ", " ");
+												vtext = CsvField(vers.InnerText.Replace("  ", " "), separator);
 												data.Add(string.Format("{0:000}{1:000}{2:000}", Convert.ToInt32(bnumber), Convert.ToInt32(cnumber), Convert.ToInt32(vnumber)), string.Format("{1}{0}{2}{0}{3}{0}{4}", separator, bnumber, cnumber, vnumber, vtext));
 											}
 										}
