@@ -94,7 +94,7 @@ namespace Zefania_XML_to_CSV_Converter
 			this.btnCsvData.TabIndex = 5;
 			this.btnCsvData.Text = "...";
 			this.btnCsvData.UseVisualStyleBackColor = true;
-			this.btnCsvData.Click += new System.EventHandler(this.btnCsvDaten_Click);
+			this.btnCsvData.Click += new System.EventHandler(this.btnCsvData_Click);
 			//
 			// txtCsvData
 			//
@@ -209,7 +209,7 @@ namespace Zefania_XML_to_CSV_Converter
 			this.grbMain.TabIndex = 13;
 			this.grbMain.TabStop = false;
 			//
-			// frmZefaniaXmlToCsvConverter
+			// ZefaniaXmlToCsvConverterWindow
 			//
 			this.AcceptButton = this.btnConvert;
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
@@ -226,9 +226,9 @@ namespace Zefania_XML_to_CSV_Converter
 			this.MinimizeBox = false;
 			this.Name = "ZefaniaXmlToCsvConverterWindow";
 			this.Text = "Zefania XML to CSV Converter";
-			this.Load += new System.EventHandler(this.frmZefaniaXmlToCsvConverter_Load);
-			this.HelpButtonClicked += new System.ComponentModel.CancelEventHandler(this.frmZefaniaXmlToCsvConverter_HelpButtonClicked);
-			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmZefaniaXmlToCsvConverter_FormClosing);
+			this.Load += new System.EventHandler(this.ZefaniaXmlToCsvConverterWindow_Load);
+			this.HelpButtonClicked += new System.ComponentModel.CancelEventHandler(this.ZefaniaXmlToCsvConverterWindow_HelpButtonClicked);
+			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ZefaniaXmlToCsvConverterWindow_FormClosing);
 			this.grbMain.ResumeLayout(false);
 			this.grbMain.PerformLayout();
 			this.ResumeLayout(false);
@@ -266,7 +266,7 @@ namespace Zefania_XML_to_CSV_Converter
 			}
 		}
 
-		private void frmZefaniaXmlToCsvConverter_Load(Object sender, System.EventArgs e)
+		private void ZefaniaXmlToCsvConverterWindow_Load(Object sender, System.EventArgs e)
 		{
 			txtZefaniaXml.Text = Properties.Settings.Default.ZefaniaXmlFile;
 			txtCsvHeader.Text = Properties.Settings.Default.CsvHeaderFile;
@@ -276,7 +276,7 @@ namespace Zefania_XML_to_CSV_Converter
 			FillTextBoxes();
 		}
 
-		private void frmZefaniaXmlToCsvConverter_FormClosing(Object sender, System.Windows.Forms.FormClosingEventArgs e)
+		private void ZefaniaXmlToCsvConverterWindow_FormClosing(Object sender, System.Windows.Forms.FormClosingEventArgs e)
 		{
 			Properties.Settings.Default.ZefaniaXmlFile = txtZefaniaXml.Text.Trim();
 			Properties.Settings.Default.CsvHeaderFile = txtCsvHeader.Text.Trim();
@@ -285,7 +285,7 @@ namespace Zefania_XML_to_CSV_Converter
 			Properties.Settings.Default.Save();
 		}
 
-		private void frmZefaniaXmlToCsvConverter_HelpButtonClicked(Object sender, System.ComponentModel.CancelEventArgs e)
+		private void ZefaniaXmlToCsvConverterWindow_HelpButtonClicked(Object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			e.Cancel = true;
 			BInfoMenuStrip info = new BInfoMenuStrip();
@@ -325,7 +325,7 @@ namespace Zefania_XML_to_CSV_Converter
 			}
 		}
 
-		private void btnCsvDaten_Click(Object sender, System.EventArgs e)
+		private void btnCsvData_Click(Object sender, System.EventArgs e)
 		{
 			SaveFileDialog sfd = new SaveFileDialog();
 			sfd.DefaultExt = "csv";
