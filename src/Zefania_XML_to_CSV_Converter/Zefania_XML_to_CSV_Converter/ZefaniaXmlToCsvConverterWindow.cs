@@ -67,7 +67,7 @@ namespace Zefania_XML_to_CSV_Converter
 			// txtZefaniaXml
 			//
 			this.txtZefaniaXml.AllowDrop = true;
-			this.txtZefaniaXml.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+			this.txtZefaniaXml.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			this.txtZefaniaXml.DropType = DropType.File;
 			this.txtZefaniaXml.Location = new System.Drawing.Point(9, 32);
 			this.txtZefaniaXml.Name = "txtZefaniaXml";
@@ -99,7 +99,7 @@ namespace Zefania_XML_to_CSV_Converter
 			// txtCsvData
 			//
 			this.txtCsvData.AllowDrop = true;
-			this.txtCsvData.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+			this.txtCsvData.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			this.txtCsvData.DropType = DropType.File;
 			this.txtCsvData.Location = new System.Drawing.Point(9, 110);
 			this.txtCsvData.Name = "txtCsvData";
@@ -117,7 +117,7 @@ namespace Zefania_XML_to_CSV_Converter
 			//
 			// btnConvert
 			//
-			this.btnConvert.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this.btnConvert.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
 			this.btnConvert.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.btnConvert.Image = global::Zefania_XML_to_CSV_Converter.Properties.Resources.Convert;
 			this.btnConvert.Location = new System.Drawing.Point(340, 182);
@@ -130,7 +130,7 @@ namespace Zefania_XML_to_CSV_Converter
 			//
 			// btnClose
 			//
-			this.btnClose.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this.btnClose.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
 			this.btnClose.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.btnClose.Image = global::Zefania_XML_to_CSV_Converter.Properties.Resources.Close;
 			this.btnClose.Location = new System.Drawing.Point(467, 182);
@@ -172,7 +172,7 @@ namespace Zefania_XML_to_CSV_Converter
 			// txtCsvHeader
 			//
 			this.txtCsvHeader.AllowDrop = true;
-			this.txtCsvHeader.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+			this.txtCsvHeader.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			this.txtCsvHeader.DropType = DropType.File;
 			this.txtCsvHeader.Location = new System.Drawing.Point(9, 71);
 			this.txtCsvHeader.Name = "txtCsvHeader";
@@ -190,7 +190,7 @@ namespace Zefania_XML_to_CSV_Converter
 			//
 			// grbMain
 			//
-			this.grbMain.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right)));
+			this.grbMain.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			this.grbMain.Controls.Add(this.lblZefaniaXml);
 			this.grbMain.Controls.Add(this.btnCsvHeader);
 			this.grbMain.Controls.Add(this.txtZefaniaXml);
@@ -402,8 +402,8 @@ namespace Zefania_XML_to_CSV_Converter
 					}
 				}
 
-				File.WriteAllLines(txtCsvHeader.Text.Trim(), new List<string>(header.Values).ToArray(), System.Text.Encoding.Default);
-				File.WriteAllLines(txtCsvData.Text.Trim(), new List<string>(data.Values).ToArray(), System.Text.Encoding.Default);
+				File.WriteAllLines(txtCsvHeader.Text.Trim(), header.Values, System.Text.Encoding.Default);
+				File.WriteAllLines(txtCsvData.Text.Trim(), data.Values, System.Text.Encoding.Default);
 
 				Cursor = Cursors.Default;
 				SetEnabled(true);
